@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class LocalizedTextItem
+{
+    public string text;
+    public Language language;
+}

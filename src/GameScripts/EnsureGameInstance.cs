@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class EnsureGameInstance : MonoBehaviour {
+    public GameObject gamePrefab;
+    
+    void Awake () {
+        if (!Game.instance)
+            Instantiate(gamePrefab);
+
+        Destroy(gameObject);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class LoadFirstScene : MonoBehaviour
+{
+	void Start()
+	{
+		Destroy(gameObject);
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class StartFingersState : MonoBehaviour {
+	public InteractiveObject fingers;
+
+	void Start () {
+		fingers.StartActionImmediately("anim-puppet-twofingers");
+	}
+}

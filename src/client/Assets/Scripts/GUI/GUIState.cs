@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class GUIState : ObjectFSMState
+{
+    public override void OnEnterState()
+    {
+        Game.input.ReleaseAllInput();
+        base.OnEnterState();
+    }
+
+    public override void OnExitState()
+    {
+        base.OnExitState();
+    }
+}

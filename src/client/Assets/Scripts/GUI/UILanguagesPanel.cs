@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UILanguagesPanel : MonoBehaviour
+{
+	public void Close()
+	{
+		gameObject.SetActive (false);
+	}
+}

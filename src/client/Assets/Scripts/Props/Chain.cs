@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Chain : MonoBehaviour
+{
+    public InteractiveObject singlePlayer;
+    public InteractiveObject loop;
+
+}
