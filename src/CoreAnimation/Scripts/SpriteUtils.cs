@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class SpriteUtils {
+public static class SpriteUtils {
 
     /// <summary>
     /// Normalized rect to viewport (which is normalized)
@@ -121,7 +121,7 @@ public class SpriteUtils {
         return rect;
     }
 
-    public static Vector3 GetAddedWorldOffsets(SpriteAnimation anim, int startFrame = 0)
+    public static Vector3 GetAddedWorldOffsets(this SpriteAnimation anim, int startFrame = 0)
     {
         if(startFrame == 0 && anim.frames.Count == 0)
         {

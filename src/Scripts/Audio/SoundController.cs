@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public enum AtmoType { Inside, Outside, Night, Birds, None }
+public enum AtmoType { Inside, Outside, Night, Birds, None, Upside }
 
 /// The type of tone pitches to use with tones. An x after a letter indicates a sharp.
 public enum TonePitch {

@@ -9,6 +9,8 @@ public class Pin : MonoBehaviour {
 
     public event Action<Pin> OnDropped;
 
+    public event Action<Pin> BeforeDestroy;
+
     public SoundDefinition collisionSound;
 
     public Collider2D groundCollider;
@@ -30,6 +32,12 @@ public class Pin : MonoBehaviour {
 
     void OnDrawGizmos() {
         Gizmos.DrawWireSphere(physicObj.transform.TransformPoint(physicObj.centerOfMass), 0.05f);
+    }
+
+    void OnDestroy() {
+        if (BeforeDestroy != null) {
+            BeforeDestroy.Invoke(this);
+        }
     }
 
     void Start() {

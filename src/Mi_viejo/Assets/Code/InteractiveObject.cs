@@ -80,7 +80,7 @@ public class InteractiveObject : MonoBehaviour
 	{
 		get
 		{
-			return this.GetComponentInChildrenIncludeInactive<SpriteRenderer>().sortingOrder;
+			return gameObject.GetComponentInChildrenIncludeInactive<SpriteRenderer>().sortingOrder;
 		}
 		set
 		{
