@@ -4,12 +4,13 @@ public static class CmdLineParser
 {
 	public static bool HasArgument(string arg)
 	{
-		return false;
+		return GetArgId(arg) >= 0;
 	}
 
 	public static string GetArgumentData(string arg)
 	{
-		return null;
+		var id = GetArgId(arg);
+		return id >= 0 && id + 1 < args.Length ? args[id + 1] : null;
 	}
 
 	private static int GetArgId(string arg)
@@ -21,7 +22,7 @@ public static class CmdLineParser
 	{
 		get
 		{
-			return null;
+			return Environment.GetCommandLineArgs();
 		}
 	}
 

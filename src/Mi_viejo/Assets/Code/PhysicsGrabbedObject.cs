@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PhysicsGrabbedObject : MonoBehaviour
+{
+	public PhysicsGrabObject grabObject;
+}
