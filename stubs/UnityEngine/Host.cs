@@ -89,7 +89,8 @@ namespace UnityEngine
 
         static void Broadcast(string message)
         {
-            foreach (var c in components.ToArray()) if (c.on && c.started) c.Send(message);
+            // as in Unity, a component switched on during this phase gets the message from the next frame on
+            foreach (var c in components.FindAll(c => c.on && c.started)) if (c.on) c.Send(message);
         }
 
         public static GameObject NewPrefab(string name)

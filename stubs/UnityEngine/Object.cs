@@ -189,11 +189,13 @@ namespace UnityEngine
         // Instantiate: copy the hierarchy (components created held), copy fields with references remapped, then wake all
         internal static Object Clone(Object original, Transform parent, Action<Transform> place = null)
         {
-            if (original is ScriptableObject so)
-            {
-                var s = (ScriptableObject)New(so.GetType());
-                s.name = so.name + "(Clone)";
-                CopyFields(so, s, false, new Dictionary<Object, Object> { { so, s } });
+            if (!(original is GameObject) && !(original is Component))
+            {   // an asset: ScriptableObjects as serialized, built-in assets field by field
+                var s = (Object)New(original.GetType());
+                s.name = original.name + "(Clone)";
+                bool so = original is ScriptableObject;
+                CopyFields(original, s, !so, new Dictionary<Object, Object> { { original, s } });
+                if (!so) return s;
                 Defaults(s, 0);
                 s.Send("Awake");
                 s.Send("OnEnable");

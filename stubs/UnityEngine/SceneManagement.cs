@@ -34,6 +34,7 @@ namespace UnityEngine.SceneManagement
         internal static void ClearEvents() => sceneLoaded = null;
 
         public static int sceneCount => Host.loaded.Count;
+        public static Scene GetSceneAt(int index) => new Scene(Host.loaded[index]);
         public static Scene GetSceneByName(string name) => new Scene(Host.loaded.Find(s => s.name == name));
         public static AsyncOperation LoadSceneAsync(string name, LoadSceneMode mode = LoadSceneMode.Single)
         {

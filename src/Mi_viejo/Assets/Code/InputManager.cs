@@ -269,6 +269,7 @@ public class InputManager : MonoBehaviour
 			{
 				if (IsSwipe(touchRef, swipeDir))
 				{
+					touchRef.swiped = true;
 					DebugDrawUtils.DrawScreenRect(rect, Color.green);
 					return true;
 				}

@@ -54,6 +54,7 @@ public class SoundDefinitionPlayer : MonoBehaviour
 				num = 0;
 			}
 			audioClip = definition.clips[num];
+			lastPlayedClip = audioClip;
 		}
 		float delay = flag ? ((float)playCountBetweenMinTimeDelaySteps / (float)definition.playCountBetweenMinTimeDelaySteps * definition.minTimeDelay) : 0f;
 		SoundInstance soundInstance = SoundInstanceManager.instance.Create();

@@ -84,7 +84,7 @@ public class SoundInstance : MonoBehaviour, IPoolReturnHandler
 		this.owner = owner.transform;
 		this.definition = definition;
 		this.followOwner = followOwner;
-		localPosition = base.transform.parent.InverseTransformPoint(position);
+		localPosition = followOwner ? this.owner.InverseTransformPoint(position) : position;
 		destroyWhenOwnerInactiveOrDestroyed = definition.loop;
 		if (definition.randomVolume)
 		{
