@@ -44,6 +44,7 @@ static class Program
         levels.debugMenu = Child(gui, "DebugMenu");
         levels.resumeButton = Child(gui, "ResumeButton");
         levels.confirmDialog = Child(gui, "ConfirmDialog").AddComponent<ConfirmDialog>();
+        levels.confirmDialog.gameObject.SetActive(false);
 
         // The scene that GUIStartGame loads.
         Host.RegisterScene("scene", () =>

@@ -42,7 +42,8 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            try { foreach (var g in objects.ToArray()) if ((object)g.transform.parentT == null) DestroyNow(g); }
+            // as in Unity, an exception in one object's OnDisable/OnDestroy is logged and the others still go (and unhook)
+            try { foreach (var g in objects.ToArray()) if ((object)g.transform.parentT == null) try { DestroyNow(g); } catch (Exception e) { Debug.LogException(e); } }
             finally
             {
                 objects.Clear(); components.Clear(); pendingDestroy.Clear(); pendingStart.Clear(); coroutines.Clear();
