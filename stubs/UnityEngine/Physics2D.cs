@@ -231,11 +231,12 @@ namespace UnityEngine
         internal virtual Vector2 Gap => Vector2.zero;
         internal virtual void Configure() { }
 
-        // The force that would pull the two anchors together in one step: mass × gap / dt².
+        // The force that would pull the two anchors together in one step: mass × gap / dt², as Unity reports it: on the
+        // connected body (Box2D's body B), toward this joint's anchor.
         public Vector2 GetReactionForce(float timeStep)
         {
             var rb = attachedRigidbody;
-            return Gap * ((rb ? rb.mass : 1f) / (timeStep * timeStep));
+            return -Gap * ((rb ? rb.mass : 1f) / (timeStep * timeStep));
         }
 
         void OnEnable() => Configure();

@@ -40,7 +40,7 @@ public abstract class SceneTest
         return scene;
     }
 
-    protected SpriteAnimation Anim(string name, int frames = 1, float dx = 0, bool flip = false, GameObject prefab = null)
+    protected void Anim(string name, int frames = 1, float dx = 0, bool flip = false, GameObject prefab = null)
     {
         var anim = ScriptableObject.CreateInstance<SpriteAnimation>();
         anim.name = name;
@@ -50,7 +50,6 @@ public abstract class SceneTest
         look.sprite = sprite;
         for (int i = 0; i < frames; i++) anim.frames.Add(new SpriteAnimationFrame { offset = new Vector2(dx, 0), compoundSprite = look });
         anims.Add(anim);
-        return anim;
     }
 
     protected void Anims(params string[] names)
@@ -115,7 +114,7 @@ public class StupsTests : SceneTest
     List<Character> Line(SubSceneState scene, int count)
     {
         Anims("anim-lie", "anim-lie-getup-side", "anim-side-leave-walk", "anim-walk-stop-stupsrelaxed", "anim-stupsrelaxed");
-        Anim("anim-walk-loop-walk", 2, 10);
+        Anim("anim-walk-loop-walk", 2, -10);
         Anim("anim-stupsrelaxed-stups-stupsrelaxed", 3);
         controller = TestGame.Child(scene.gameObject, "Controller").AddComponent<StupsController>();
         var line = new List<Character>();
@@ -140,8 +139,8 @@ public class StupsTests : SceneTest
         Run(stups);
 
         StepUntil(() => line[0].fsm.currentState is StupsWaitState);
-        float step = 180f / 80;
-        for (int i = 1; i < 7; i++) Assert.Equal(line[0].transform.position.x + step * i, line[i].transform.position.x, 3);
+        Assert.Same(line[0].transform, GameScene.mainCamera.followTarget);
+        for (int i = 1; i < 7; i++) Assert.Equal(line[0].transform.position.x + 180f / 80 * i, line[i].transform.position.x, 3);
         Assert.Equal(Direction.Left, line[4].lookDir);
         Assert.Equal(Direction.Right, line[5].lookDir);
         Assert.Same(stups, scenes.currentState);

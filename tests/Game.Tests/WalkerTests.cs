@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -6,12 +5,10 @@ public class WalkerTests : SceneTest
 {
     static ObjectFSM Fsm(Component scene) => TestGame.Child(scene.gameObject, "Fsm").AddComponent<ObjectFSM>();
 
-    [Fact]
-    public void Job17_TheThirdArrivesAndPlugsTheChainIsWalkedAndTheFourthsImpactFinishesThePuppet()
+    // the puppet the couple plays: walkers (with bodies to drag), the fourth that comes to plug in, and what it knocks over
+    void Chain(int steps)
     {
-        Begin();
-        Anims("anim-couple-plugged", "anim-empty", "anim-walk-stop-third", "anim-third-idle", "anim-third-beforeimpact", "anim-third-impact",
-            "anim-third-afterimpact", "anim-fourth-idle", "anim-fourth-beforeimpact", "anim-fourth-impact", "anim-fourth-afterimpact", "anim-fourth-plugged");
+        Anims("anim-fourth-idle", "anim-walk-stop-fourth", "anim-fourth-beforeimpact", "anim-fourth-impact", "anim-fourth-afterimpact", "anim-fourth-plugged");
         Anim("anim-walk-loop-walk", 2, -8);
         foreach (var who in new[] { "couple", "third" })
             foreach (var step in new[] { "idle", "left", "right" }) Anim("anim-plugpuppet-walk-" + who + "-" + step, 2);
@@ -19,7 +16,7 @@ public class WalkerTests : SceneTest
         var chain = Host.NewPrefab("Chain");
         chain.AddComponent<AnimationPrefabInstance>();
         var walkers = chain.AddComponent<WalkerChain>();
-        walkers.cameraMoveStepCount = walkers.targetStepCount = 2;
+        walkers.cameraMoveStepCount = walkers.targetStepCount = steps;
         walkers.interactionArea = TestGame.Child(chain, "Area").AddComponent<BoxCollider2D>();
         walkers.physicalObject = TestGame.Child(chain, "Body");
         walkers.fourth = Person(chain, "Fourth", 2);
@@ -28,8 +25,19 @@ public class WalkerTests : SceneTest
             var walker = TestGame.Child(chain, who).AddComponent<Walker>();
             walker.animprefix = who;
             walker.gameObject.AddComponent<SpriteAnimationPlayer>();
+            walker.transform.position = Vector3.down;
+            walker.gameObject.AddComponent<Rigidbody2D>();
+            walker.gameObject.AddComponent<BoxCollider2D>();
         }
         Anim("anim-couple-puppet-three", 1, 0, false, chain);
+    }
+
+    [Fact]
+    public void Job17_TheThirdArrivesAndPlugsTheChainIsWalkedAndTheFourthsImpactFinishesThePuppet()
+    {
+        Begin();
+        Anims("anim-couple-plugged", "anim-empty", "anim-walk-stop-third", "anim-third-idle", "anim-third-beforeimpact", "anim-third-impact", "anim-third-afterimpact");
+        Chain(2);
         var arrive = Scene("Arrive");
         var plug = arrive.nextScene = Scene("Plug", "thirdplugged");
         var couple = Actor<InteractiveObject>(world, "Couple");
@@ -66,6 +74,33 @@ public class WalkerTests : SceneTest
         Assert.False(instance);
         TestGame.Steps(200);
         Assert.Equal(-0.4f, GameScene.mainCamera.transform.position.x, 3);
+    }
+
+    [Fact]
+    public void DraggingAWalkerStepsTheChainTheFourthWalksInAndMeetsItBackAtTheStart()
+    {
+        Begin();
+        Game.input.gameObject.AddComponent<PhysicsTouchInput>();
+        Chain(1);
+        var scene = Scene("Plug");
+        var couple = Actor<InteractiveObject>(scene.gameObject, "Couple");
+        Run(scene);
+        bool finished = false;
+        couple.StartActionImmediately("anim-couple-puppet-three", () => finished = true);
+        TestGame.Steps(10);
+        var instance = Object.FindObjectOfType<WalkerChain>();
+
+        Host.MoveMouse(Camera.main.WorldToScreenPoint(Vector3.down));
+        Host.PressMouse(0);
+        TestGame.Steps(2);
+        Host.MoveMouse(Camera.main.WorldToScreenPoint(new Vector3(1.5f, -1.2f)));
+        Host.Step();
+        Host.ReleaseMouse(0);
+        Assert.All(instance.GetComponentsInChildren<Walker>(), w => Assert.Equal(1, w.stepPos));
+        StepUntil(() => instance.fourth.currentAction == "anim-walk-stop-fourth");
+        Click(new Vector3(-1, 0.2f, 0));
+        StepUntil(() => finished);
+        Assert.All(instance.GetComponentsInChildren<Walker>(), w => Assert.Equal(0, w.stepPos));
     }
 
     [Fact]
