@@ -7,7 +7,7 @@ using Xunit;
 public class SteamArgumentTests
 {
     // The test assembly's entry point: prints the rate button's link as a player started with these arguments sees it.
-    public static void Main(string[] args)
+    static void Main(string[] args)
     {
         TestGame.Start();
         var go = new GameObject("Rate");
