@@ -7,7 +7,6 @@ namespace UnityEngine
         [field: SerializeField] public float orthographicSize { get; set; } = 5f;
         [field: SerializeField] public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         [field: SerializeField] public float nearClipPlane { get; set; } = 0.3f;
-        [field: SerializeField] public float farClipPlane { get; set; } = 1000f;
         [field: SerializeField] public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f); // normalized viewport
 
         public static Camera main

@@ -50,7 +50,6 @@ namespace UnityEngine
             Screen.Reset();
             Cursor.SetCursor(null, Vector2.zero, CursorMode.Auto);
             Physics2D.Reset();
-            Physics.Reset();
             EventSystem.Reset();
             Shader.Reset();
             UnityAnalytics.Reset();

@@ -21,7 +21,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
         public void StopCoroutine(IEnumerator routine) { foreach (var c in Host.coroutines.ToArray()) if (c.routine == routine) c.Stop(); }
         public void StopAllCoroutines() => Host.StopCoroutines(this);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction { }

@@ -18,7 +18,6 @@ namespace UnityEngine
             get => this is Component c && (object)c.go != null ? c.go.name : _name;
             set { if (this is Component c && (object)c.go != null) c.go.name = value; else _name = value; }
         }
-        public int GetInstanceID() => id;
         public override string ToString() => $"{name} ({GetType().FullName})";
         public override bool Equals(object o) => o == null ? Dead(this) : ReferenceEquals(this, o);
         public override int GetHashCode() => id;
@@ -102,7 +101,6 @@ namespace UnityEngine
     {
         internal bool _enabled = true;
         public bool enabled { get => _enabled; set { if (_enabled == value) return; _enabled = value; Host.Sync(this); } }
-        public bool isActiveAndEnabled => _enabled && go.activeInHierarchy;
     }
 
     public class ScriptableObject : Object

@@ -72,7 +72,6 @@ namespace UnityEngine
                 angularVelocity += torque / inertia * Mathf.Rad2Deg * Step(mode);
         }
 
-        public void MovePosition(Vector2 position) { this.position = position; }
 
         static float Step(ForceMode2D mode) => mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f;
 
@@ -149,7 +148,6 @@ namespace UnityEngine
         public Vector2 relativeVelocity { get; internal set; }
         public ContactPoint2D[] contacts { get; internal set; }
         public Rigidbody2D rigidbody => collider.attachedRigidbody;
-        public Rigidbody2D otherRigidbody => otherCollider.attachedRigidbody;
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
     }
@@ -212,7 +210,6 @@ namespace UnityEngine
     public struct JointMotor2D
     {
         public float motorSpeed { get; set; }
-        public float maxMotorTorque { get; set; }
     }
 
     [RequireComponent(typeof(Rigidbody2D))]

@@ -38,9 +38,7 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
         public float GetFloat(int nameID) => values.TryGetValue(nameID, out var v) ? (float)v : 0f;
         public void SetMatrix(int nameID, Matrix4x4 value) => values[nameID] = value;
-        public Matrix4x4 GetMatrix(int nameID) => values.TryGetValue(nameID, out var v) ? (Matrix4x4)v : default;
         public void Clear() => values.Clear();
-        public bool isEmpty => values.Count == 0;
     }
 
     public class Shader : Object
@@ -86,8 +84,6 @@ namespace UnityEngine
     {
         [field: SerializeField] public Sprite sprite { get; set; }
         [field: SerializeField] public Color color { get; set; } = Color.white;
-        [field: SerializeField] public bool flipX { get; set; }
-        [field: SerializeField] public bool flipY { get; set; }
     }
 
     public sealed class LineRenderer : Renderer

@@ -27,7 +27,6 @@ namespace UnityEngine.UI
         [field: SerializeField] public Font font { get; set; }
         [field: SerializeField] public int fontSize { get; set; } = 14;
         [field: SerializeField] public bool resizeTextForBestFit { get; set; }
-        [field: SerializeField] public int resizeTextMinSize { get; set; } = 10;
         [field: SerializeField] public int resizeTextMaxSize { get; set; } = 40;
     }
 
@@ -35,7 +34,6 @@ namespace UnityEngine.UI
     {
         public Sprite highlightedSprite { get; set; }
         public Sprite pressedSprite { get; set; }
-        public Sprite disabledSprite { get; set; }
     }
 
     public class Selectable : MonoBehaviour
@@ -86,6 +84,5 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : MonoBehaviour
     {
-        [field: SerializeField] public bool allowSwitchOff { get; set; }
     }
 }
