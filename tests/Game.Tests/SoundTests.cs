@@ -69,6 +69,20 @@ public class SoundTests
     }
 
     [Fact]
+    public void Rule_ASoundReturnedTwiceToThePoolIsHandedOutOnce()
+    {
+        StartWithSound();
+        var definition = Definition(1, 0.5f);
+        var owner = new GameObject("Owner");
+        owner.SetActive(false);
+        owner.AddComponent<SoundSource>().soundDefinition = definition;
+        owner.SetActive(true);
+        TestGame.Steps(40);
+        owner.SetActive(false);
+        Assert.NotSame(definition.Play(owner), definition.Play(owner));
+    }
+
+    [Fact]
     public void Rule_RandomPlaysEachClipOnceBeforeRepeatingAndInOrderCycles()
     {
         var owner = StartWithSound();

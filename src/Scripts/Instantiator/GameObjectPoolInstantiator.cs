@@ -56,6 +56,9 @@ public class GameObjectPoolInstantiator : IInstantiator
 
 	public void Destroy(GameObject obj)
 	{
+		if (!IsInstantiated(obj)) {
+			return;
+		}
 		var handlers = obj.GetComponentsImplementing<IPoolReturnHandler>();
 		for (int i = 0; i < handlers.Length; i++) {
 			handlers[i].ResetForPooling();
