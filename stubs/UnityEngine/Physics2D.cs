@@ -169,11 +169,9 @@ namespace UnityEngine
 
         static bool Queried(Collider2D c, int layerMask) => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0;
 
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
+        public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers)
         {
-            foreach (var c in Host.Live<Collider2D>())
-                if (Queried(c, layerMask) && c.OverlapPoint(point)) return c;
-            return null;
+            return Host.Live<Collider2D>().FindAll(c => Queried(c, layerMask) && c.OverlapPoint(point)).ToArray();
         }
 
         // Each collider is met where the ray crosses the z plane of its transform; the nearest along the ray wins.

@@ -98,6 +98,18 @@ public class PlugTests
         Assert.Equal(1, Plays(plug.releaseSound));
     }
 
+    [Fact]
+    public void AFreeBodyInsideAKinematicTriggerMadeBeforeItIsGrabbed()
+    {
+        Scene();
+        var zone = new GameObject("Zone").AddComponent<BoxCollider2D>();
+        zone.isTrigger = true;
+        zone.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
+        var plug = NewPlug("Plug", Vector2.zero, Plug.PlugType.Male);
+        Grab(plug);
+        Assert.NotNull(plug.GetComponent<PhysicsGrabbedObject>());
+    }
+
     [Theory]
     [InlineData(false, false)]
     [InlineData(true, false)]

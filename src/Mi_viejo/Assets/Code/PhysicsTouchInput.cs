@@ -29,9 +29,11 @@ public class PhysicsTouchInput : MonoBehaviour
 
 	public static Rigidbody2D Overlap(Vector3 world)
 	{
-		Collider2D hit = Physics2D.OverlapPoint(world);
-		if (hit && hit.attachedRigidbody && !hit.attachedRigidbody.isKinematic)
-			return hit.attachedRigidbody;
+		foreach (Collider2D hit in Physics2D.OverlapPointAll(world))
+		{
+			if (hit.attachedRigidbody && !hit.attachedRigidbody.isKinematic)
+				return hit.attachedRigidbody;
+		}
 		return null;
 	}
 
