@@ -21,6 +21,7 @@ public class BaseSpline
 		public SplinePointType m_type;
 		public Vector3 m_prevctrl; // relative to m_point
 		public Vector3 m_nextctrl; // relative to m_point
+		[NonSerialized] internal Vector3 builtPrev, builtNext; // what the last Build derived for them
 	}
 
 	public SplineReparamType ReparamType = SplineReparamType.ArcLength;
@@ -41,9 +42,16 @@ public class BaseSpline
 		m_points.Add(new SplinePoint { m_point = point, m_type = type, m_prevctrl = prevCtrl, m_nextctrl = nextCtrl });
 	}
 
-	// Sums the chords of StepCount steps a segment into the arc-length table.
+	// Stores the controls it derives (a control still holding what the last Build derived is derived anew)
+	// and sums the chords of StepCount steps a segment into the arc-length table.
 	public void Build()
 	{
+		for (int i = 0; i < m_points.Count; i++)
+		{
+			SplinePoint p = m_points[i];
+			if (Given(p, false) == Vector3.zero) p.m_prevctrl = p.builtPrev = Control(i, false);
+			if (Given(p, true) == Vector3.zero) p.m_nextctrl = p.builtNext = Control(i, true);
+		}
 		builtSteps = Math.Max(StepCount, 1);
 		int segments = Math.Max(m_points.Count - 1, 0);
 		lengths = new float[segments * builtSteps + 1];
@@ -67,14 +75,22 @@ public class BaseSpline
 			points[i] = i == points.Length - 1 ? m_points[segments].m_point : Evaluate(i / resolution, (float)(i % resolution) / resolution);
 	}
 
-	// The control used for a point: Corner as given; AutoSmooth mirrors the given one, or with none follows the neighbours.
+	static Vector3 Given(SplinePoint p, bool next)
+	{
+		Vector3 control = next ? p.m_nextctrl : p.m_prevctrl;
+		return control == (next ? p.builtNext : p.builtPrev) ? Vector3.zero : control;
+	}
+
+	// The control used for a point: as given; else Corner a third of the chord toward that neighbour,
+	// AutoSmooth mirrors the other given one, or with none follows the neighbours.
 	Vector3 Control(int i, bool next)
 	{
 		SplinePoint p = m_points[i];
-		Vector3 own = next ? p.m_nextctrl : p.m_prevctrl, other = next ? p.m_prevctrl : p.m_nextctrl;
-		if (p.m_type == SplinePointType.Corner || own != Vector3.zero) return own;
-		if (other != Vector3.zero) return -other;
+		Vector3 own = Given(p, next), other = Given(p, !next);
 		int last = m_points.Count - 1;
+		if (own != Vector3.zero) return own;
+		if (p.m_type == SplinePointType.Corner) return (m_points[next ? Math.Min(i + 1, last) : Math.Max(i - 1, 0)].m_point - p.m_point) / 3f;
+		if (other != Vector3.zero) return -other;
 		Vector3 tangent = (m_points[Math.Min(i + 1, last)].m_point - m_points[Math.Max(i - 1, 0)].m_point) / (i == 0 || i == last ? 3f : 6f);
 		return next ? tangent : -tangent;
 	}

@@ -220,6 +220,7 @@ public class PlugTests
         spline.AppendPoint(new Vector3(3, 0, 0), BaseSpline.SplinePointType.Corner, Vector3.left, Vector3.zero);
         var cable = go.AddComponent<Cable>();
         cable.itemLength = .4f;
+        cable.noiseAmplitude = .5f;
         cable.inbetweenItemPrefab = link;
         cable.startItem = new GameObject("Start", typeof(Rigidbody2D));
         cable.endItem = new GameObject("End", typeof(Rigidbody2D));
@@ -241,5 +242,6 @@ public class PlugTests
         Assert.Null(items[0].GetComponent<HingeJoint2D>());
         Assert.Same(items[0].rb2d, cable.startItem.GetComponent<HingeJoint2D>().connectedBody);
         Assert.Same(items[6].rb2d, cable.endItem.GetComponent<HingeJoint2D>().connectedBody);
+        Assert.Contains(spline.m_points.GetRange(1, spline.m_points.Count - 2), p => Mathf.Abs(p.m_point.y) > .01f); // the noise moves the line off its items
     }
 }
