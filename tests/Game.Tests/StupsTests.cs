@@ -147,19 +147,21 @@ public class StupsTests : SceneTest
 
         var poked = new List<string>();
         controller.OnAnimationFinished += (c, anim) => { if (anim == "anim-stupsrelaxed-stups-stupsrelaxed") poked.Add(c.name); };
-        Click(line[5].transform.position + Vector3.up * 0.5f);
+        Click(line[0].transform.position + Vector3.up * 0.5f);
         StepUntil(() => scenes.currentState != stups);
-        Assert.Equal(new[] { "Person5", "Person6" }, poked);
-        Assert.Same(line[5], controller.lastTouched);
-        Assert.Same(line[6], controller.activeCharacter);
+        Assert.Equal(new[] { "Person0", "Person1", "Person2", "Person3", "Person4" }, poked); // Person4 faces back to the one that poked it
+        Assert.Same(line[0], controller.lastTouched);
+        Assert.Same(line[4], controller.activeCharacter);
+        Assert.Same(line[4].transform, GameScene.mainCamera.followTarget);
         Assert.Equal("Next", scenes.currentState.name);
     }
 
     [Fact]
-    public void ResetAll_LinesEveryoneUpAgainAndTheyWait()
+    public void ResetAll_LinesEveryoneUpAgainAndTheyWaitForAPokeThatEndsAtTheEndOfTheLine()
     {
         Begin();
         var stups = Scene("Stups");
+        stups.nextScene = Scene("Next");
         var line = Line(stups, 6);
         Run(stups);
         StepUntil(() => line[0].fsm.currentState is StupsWaitState);
@@ -173,5 +175,7 @@ public class StupsTests : SceneTest
             Assert.Equal(line[0].transform.position.x + 180f / 80 * i, line[i].transform.position.x, 3);
             Assert.IsType<StupsWaitState>(line[i].fsm.currentState);
         }
+        Click(line[5].transform.position + Vector3.up * 0.5f); // the end of the line
+        StepUntil(() => scenes.currentState != stups);
     }
 }

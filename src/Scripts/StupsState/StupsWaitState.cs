@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class StupsWaitState : ObjectFSMState<Character> {
 	public StupsController controller;
+	Character pokedBy; // whose poke reached this one, null when touched
 
 	public override void OnEnterState() {
 		base.OnEnterState();
@@ -16,13 +17,15 @@ public class StupsWaitState : ObjectFSMState<Character> {
 	public override void Update() {
 		if (Game.input.ContainsTouchDown(target.screenRect)) {
 			controller.lastTouched = target;
-			Poke();
+			Poke(null);
 		}
 		base.Update();
 	}
 
-	void Poke() {
+	void Poke(Character by) {
+		pokedBy = by;
 		controller.activeCharacter = target;
+		GameScene.mainCamera.SetFollowTarget(target.transform);
 		target.StartActionImmediately("anim-stupsrelaxed-stups-stupsrelaxed");
 		target.QueueAction("anim-stupsrelaxed");
 	}
@@ -31,10 +34,10 @@ public class StupsWaitState : ObjectFSMState<Character> {
 		if (anim != "anim-stupsrelaxed-stups-stupsrelaxed") {
 			return;
 		}
-		if (character.nextPlayerInViewDir == target) {
-			Poke();
+		if (character.nextPlayerInViewDir == target && ((StupsWaitState)character.fsm.currentState).pokedBy != target) {
+			Poke(character);
 		}
-		else if (character == target && !target.nextPlayerInViewDir) {
+		else if (character == target && (!target.nextPlayerInViewDir || target.nextPlayerInViewDir == pokedBy)) {
 			GetComponentInParent<SubSceneState>().End();
 		}
 	}
