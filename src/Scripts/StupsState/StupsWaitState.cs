@@ -34,7 +34,8 @@ public class StupsWaitState : ObjectFSMState<Character> {
 		if (anim != "anim-stupsrelaxed-stups-stupsrelaxed") {
 			return;
 		}
-		if (character.nextPlayerInViewDir == target && ((StupsWaitState)character.fsm.currentState).pokedBy != target) {
+		var characterState = character.fsm.currentState as StupsWaitState;
+		if (character.nextPlayerInViewDir == target && !(characterState && characterState.pokedBy == target)) {
 			Poke(character);
 		}
 		else if (character == target && (!target.nextPlayerInViewDir || target.nextPlayerInViewDir == pokedBy)) {
