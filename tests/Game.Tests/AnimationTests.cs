@@ -133,6 +133,26 @@ public class AnimationTests
     }
 
     [Fact]
+    public void Base_AFinishCallbackChainsTheNextAnimationWhoseCallbackFiresToo_FramesWithoutArtShowNothing()
+    {
+        var b = Anim("b", 0, 2);
+        b.frames[1].compoundSprite = null;
+        Scene(Anim("a"), b);
+        var go = new GameObject("Simple");
+        var sprite = go.AddComponent<SpriteRenderer>();
+        var controller = go.AddComponent<SpriteAnimationControllerBase>();
+        go.AddComponent<SpriteAnimationRendererSimple>();
+        bool chained = false;
+        controller.SetAnimation("a", () => controller.SetAnimation("b", () => chained = true));
+        controller.UpdateAnimation();
+        Assert.Same(b.frames[0].compoundSprite.sprite, sprite.sprite);
+        controller.UpdateAnimation();
+        Assert.Null(sprite.sprite);
+        controller.UpdateAnimation();
+        Assert.True(chained);
+    }
+
+    [Fact]
     public void Puppet_ThePrefabInstanceHoldsTheAnimationUntilItFinishes()
     {
         var plug = Anim("plug", 8);
@@ -186,6 +206,16 @@ public class AnimationTests
     {
         TestGame.Start();
         Assert.Equal(Rect.MinMaxRect(xMin, yMin, xMax, yMax), SpriteUtils.GetRect(type, new Rect(100, 200, 50, 60)));
+    }
+
+    [Fact]
+    public void Rects_ASpriteFromAnAtlasSitsOnItsPivot()
+    {
+        TestGame.Start();
+        var cam = new GameObject("Camera").AddComponent<Camera>();
+        var renderer = new GameObject("Sprite").AddComponent<SpriteRenderer>();
+        renderer.sprite = Sprite.Create(new Texture2D(80, 40), new Rect(40, 0, 40, 40), new Vector2(0.5f, 0.5f), 80);
+        Assert.Equal(cam.WorldToScreenPoint(Vector3.zero).x, SpriteUtils.GetScreenRect(renderer, cam).center.x, 3);
     }
 
     [Theory]
@@ -245,7 +275,7 @@ public class AnimationTests
     }
 
     [Theory]
-    [InlineData(SimpleSpriteAnimationPlayer.Mode.Loop, 1)]
+    [InlineData(SimpleSpriteAnimationPlayer.Mode.Loop, 0)]
     [InlineData(SimpleSpriteAnimationPlayer.Mode.OnceAndClamp, 2)]
     public void SimplePlayer_LoopsOrClampsAtTheLastSprite(SimpleSpriteAnimationPlayer.Mode mode, int shown)
     {
@@ -259,7 +289,7 @@ public class AnimationTests
         player.mode = mode;
         Host.Step(0.11f);
         Assert.Same(sprites[0], sprite.sprite);
-        TestGame.Steps(4, 0.11f);
+        Host.Step(0.35f); // three frames in one
         Assert.Same(sprites[shown], sprite.sprite);
     }
 }

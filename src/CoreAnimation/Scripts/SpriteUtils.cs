@@ -70,10 +70,10 @@ public static class SpriteUtils {
 
         var spriteRect = spriteRenderer.sprite.rect;
         var withPadding = Rect.MinMaxRect(
-            spriteRect.xMin + padding.x,
-            spriteRect.yMin + padding.y,
-            spriteRect.xMax - padding.z,
-            spriteRect.yMax - padding.w);
+            padding.x,
+            padding.y,
+            spriteRect.width - padding.z,
+            spriteRect.height - padding.w);
 
 
         withPadding.x -= (spriteRect.width * (spriteRenderer.sprite.pivot.x / spriteRenderer.sprite.rect.width));

@@ -14,7 +14,7 @@ public class SpriteAnimationControllerBase : MonoBehaviour
     public event System.Action OnPrefabStart;
     public event System.Action OnPrefabEnd;
     System.Action onFinishCurrentAnim;
-    public float animationProgress => currentFrameId / ((float)currentAnim.frames.Count - 1);
+    public float animationProgress => currentFrameId / Mathf.Max(1f, currentAnim.frames.Count - 1);
 
     /// <summary>
     /// Returns current sprite anim or null
@@ -148,8 +148,9 @@ public class SpriteAnimationControllerBase : MonoBehaviour
                 SetPuppetActive(false);
             if (onFinishCurrentAnim != null)
             {
-                onFinishCurrentAnim();
+                var onFinish = onFinishCurrentAnim;
                 onFinishCurrentAnim = null;
+                onFinish();
             }
             if (flipAtEnd)
                 if (OnFlipDir != null)

@@ -108,7 +108,7 @@ public class SpriteAnimationRenderer : MonoBehaviour {
         if(frame == null || activePrefabInstance || frame.compoundSprite == null)
         {
             //validate:
-            if(activePrefabInstance || (!enabled && !gameObject.activeInHierarchy) || (frame != null && frame.compoundSprite == null))
+            if(activePrefabInstance || (!enabled || !gameObject.activeInHierarchy) || (frame != null && frame.compoundSprite == null))
             {
                 if(mainRenderer) mainRenderer.sprite = null;
                 if(shadowRenderer) shadowRenderer.sprite = null;

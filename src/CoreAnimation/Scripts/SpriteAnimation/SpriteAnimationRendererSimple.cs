@@ -21,7 +21,7 @@ public class SpriteAnimationRendererSimple : MonoBehaviour {
 
     void OnFrameChanged(SpriteAnimationFrame frame)
     {
-        if(frame == null)
+        if(frame == null || frame.compoundSprite == null)
         {
             mainRenderer.sprite = null;
         }

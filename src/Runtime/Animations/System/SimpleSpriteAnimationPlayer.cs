@@ -73,6 +73,8 @@ public class SimpleSpriteAnimationPlayer : MonoBehaviour
             lastFrameTime += 1f / fps;
             currentFrame++;
             UpdateSprite();
+            if (mode == Mode.OnceAndClamp && currentFrame == sprites.Length - 1)
+                break;
         }
     }
     void UpdateSprite()
