@@ -40,7 +40,8 @@ public class ClickableTests
         var sprites = click.gameObject.AddComponent<ClickableSpriteRenderer>();
         sprites.source = click;
         sprites.spriteRenderer = click.gameObject.AddComponent<SpriteRenderer>();
-        sprites.upSprite = Blank(); sprites.downSprite = Blank(); sprites.toggleOnSprite = Blank();
+        var up = sprites.spriteRenderer.sprite = Blank(); // the up sprite is the renderer's own
+        sprites.downSprite = Blank(); sprites.toggleOnSprite = Blank();
         click.gameObject.SetActive(true);
         string log = "";
         click.onDown.AddListener(() => log += "down ");
@@ -64,7 +65,11 @@ public class ClickableTests
 
         Click(click.transform.position);
         Assert.False(click.toggleOn);
-        Assert.Same(sprites.upSprite, sprites.spriteRenderer.sprite);
+        Assert.Same(up, sprites.spriteRenderer.sprite);
+
+        var atOrigin = Button("Origin", Vector2.zero);
+        Click(new Vector2(2, 2), false); // on nothing
+        Assert.False(atOrigin.isDown);
     }
 
     [Theory]

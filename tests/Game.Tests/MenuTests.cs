@@ -179,6 +179,11 @@ public class MenuTests
         Key(KeyCode.Escape);
         Assert.False(dialog.isDialogActive);
         Assert.IsType<GUILevels>(fsm.currentState);
+        bool chained = false;
+        dialog.OpenDialog("", false, "", false, () => dialog.OpenDialog("", false, "", false, () => chained = true, null), null);
+        dialog.Yes();
+        dialog.Yes();
+        Assert.True(chained);
         quit.Quit();
         Host.Press(KeyCode.Return);
         Assert.False(Host.Step());

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -61,6 +62,9 @@ public class UtilityTests
 
         fsm.SetStateByType<GUIState>();
         Assert.Same(title, fsm.currentState);
+        int calls = 0;
+        fsm.SetStateByType<GUIState>(s => calls++); // already there: only the callback
+        Assert.Equal(1, calls);
         fsm.SetStateByName("Menu", s => entered = s);
         Assert.Same(menu, entered);
         fsm.SetStateByType(typeof(GUIReset));
@@ -111,6 +115,11 @@ public class UtilityTests
         Assert.Same(first, instantiator.Create(owner, Vector3.zero, Quaternion.identity));
         Assert.Equal("Sounds instance 0", instantiator.Create(owner, Vector3.zero, Quaternion.identity).name);
         Assert.Equal("Sounds instance 2", instantiator.Create(owner, Vector3.zero, Quaternion.identity).name);
+        Assert.Same(first.GetComponent<AudioSource>(), first.GetComponentsImplementing<AudioSource>().Single());
+        Assert.Equal(3, owner.gameObject.GetComponentsInChildrenImplementing<SoundInstance>().Length);
+
+        instantiator.usePooling = false;
+        Assert.Equal(90f, instantiator.Create(owner, Vector3.zero, Quaternion.Euler(0, 0, 90)).transform.eulerAngles.z, 3);
     }
 
     [Theory]

@@ -57,8 +57,9 @@ public class WalkTalkTests : SceneTest
         Assert.Equal(camera.worldSize.x, camera.transform.position.x, 3);
         Assert.True(camera.isInverted);
 
-        foreach (var pin in new[] { state.pin1, state.pin2 }) pin.transform.position = new Vector3(5f, 0, 0);
+        foreach (var pin in new[] { state.pin1, state.pin2 }) pin.transform.position = new Vector3(-5f, 0, 0);
         StepUntil(() => scenes.currentState != walk);
+        Assert.Contains("anim-walk-stop-turn-sexchange-idle", person.GetComponentInChildren<SpriteAnimationControllerQueued>(true).animQueueHistory); // turned left first
         Assert.Equal("shitfinished", scenes.currentState.name);
         Assert.Same(talk, fsm.currentState);
         Assert.False(state.pin1.gameObject.activeSelf);

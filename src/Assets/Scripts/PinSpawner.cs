@@ -24,7 +24,7 @@ public class PinSpawner : MonoBehaviour
             activePin = ((GameObject)Instantiate(pinPrefab, randomOffsetFromMouse, Quaternion.identity)).GetComponent<Pin>();
             activePin.OnDropped += OnDropped;
             activePin.BeforeDestroy += BeforeDestroy;
-            activePin.physicObj.AddTorque(Random.Range(-1, 1));
+            activePin.physicObj.AddTorque(Random.Range(-1f, 1f));
             for (var i = 0; i < pins.Count; i++)
             {
                 var pieces = activePin.physicObj.GetComponentsInChildren<Collider2D>();

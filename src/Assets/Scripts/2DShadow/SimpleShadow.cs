@@ -22,7 +22,7 @@ public class SimpleShadow : MonoBehaviour
     { }
 
 
-    private void OnGizmosDrawSelected()
+    private void OnDrawGizmosSelected()
     {
         Gizmos.color = Color.yellow;
         Gizmos.DrawLine(source.transform.position, shadowPoint);
@@ -42,6 +42,7 @@ public class SimpleShadow : MonoBehaviour
             shadowSettings = ShadowUtils.FindShadowSettings(this.gameObject);
         if (!shadowTarget)
             shadowTarget = ShadowUtils.FindShadowTarget(this.gameObject);
+        if (!shadowTarget) { renderer.enabled = false; return; }
 
         shadowPoint = ShadowUtils.GetProjectedPoint(source.transform.position, shadowSettings, shadowTarget, shadowZOffset);
         transform.position = shadowPoint;

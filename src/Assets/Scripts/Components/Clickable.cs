@@ -144,7 +144,7 @@ public class Clickable : MonoBehaviour,  PointerManager.IMouseOverSource
     {
         RaycastHit2D hit = Physics2D.GetRayIntersection(Camera.main.ScreenPointToRay(pos));
 
-        return interactionArea.OverlapPoint(hit.point);
+        return hit.collider && interactionArea.OverlapPoint(hit.point);
 
     }
 

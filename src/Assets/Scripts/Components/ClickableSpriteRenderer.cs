@@ -17,15 +17,14 @@ public class ClickableSpriteRenderer : MonoBehaviour {
 
     void OnEnable () 
 	{
+		if (!upSprite)
+			upSprite = spriteRenderer.sprite;
         UpdateSprite();
 	}
 
 	void Start ()
 	{
 		
-		if (!upSprite)
-			upSprite = spriteRenderer.sprite;
-
 		source.onDown.AddListener (UpdateSprite);
 		source.onRelease.AddListener (UpdateSprite);
 		source.onToggle.AddListener(UpdateSprite);

@@ -80,7 +80,10 @@ public class ObjectFSM : MonoBehaviour
     public void SetStateByType<T>(Action<ObjectFSMState> onEnterCallback = null) where T : ObjectFSMState
     {
         if (currentState is T && onEnterCallback != null)
+        {
             onEnterCallback(currentState);
+            return;
+        }
             
         SetStateByType(typeof(T), onEnterCallback);
     }

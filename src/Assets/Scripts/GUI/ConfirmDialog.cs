@@ -44,14 +44,16 @@ public class ConfirmDialog : MonoBehaviour
     public void Yes()
     {
         gameObject.SetActive(false);
-        confirmHandler();
+        var handler = confirmHandler;
         confirmHandler = null;
+        handler();
     }
 
     public void No()
     {
         gameObject.SetActive(false);
-        cancelHandler();
+        var handler = cancelHandler;
         cancelHandler = null;
+        handler();
     }
 }

@@ -25,7 +25,7 @@ public class BasicInstantiator : IInstantiator
 		GameObject obj = Object.Instantiate (prefab);
 		obj.name = string.Format ("Instance {0}", counter++);
 		obj.transform.position = position;
-		obj.transform.rotation = Quaternion.identity;
+		obj.transform.rotation = rotation;
 		obj.transform.SetParent (parent);
 		obj.SetActive (true);
 		objects.Add (obj);

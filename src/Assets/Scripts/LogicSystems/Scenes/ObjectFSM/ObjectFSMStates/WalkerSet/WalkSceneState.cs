@@ -260,7 +260,7 @@ public class WalkSceneState : ObjectFSMState
 
 		character.QueueAction ("anim-walk-loop-walk");
 		character.QueueAction ("anim-walk-loop-walk");
-		character.QueueAction (character.lookDir == Direction.Left ? "anim-walk-stop-turn-sexchange-idle" : "anim-walk-stop-sexchange-idle", () => {
+		character.QueueAction (character.queueEndLookDir == Direction.Left ? "anim-walk-stop-turn-sexchange-idle" : "anim-walk-stop-sexchange-idle", () => {
 			pinsOnGround.SetActive (false);
 		});
 
