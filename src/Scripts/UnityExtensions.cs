@@ -205,7 +205,7 @@ public static class UnityExtensions {
 					list.Add(c as T);
 			return list.ToArray();
 		} else {
-			return go.GetComponents(typeof(T)) as T[];
+			return go.GetComponents(typeof(T)).Cast<T>().ToArray();
 		}
 	}
 
@@ -215,7 +215,7 @@ public static class UnityExtensions {
 			GetComponentsInChildrenImplementing<T>(go.transform, comps);
 			return comps.ToArray();
 		} else {
-			return go.GetComponentsInChildren(typeof(T)) as T[];
+			return go.GetComponentsInChildren(typeof(T)).Cast<T>().ToArray();
 		}
 	}
 	static void GetComponentsInChildrenImplementing<T>(Transform tf, List<T> comps) where T : class {
@@ -270,7 +270,7 @@ public static class UnityExtensions {
 	/// Returns true if a Transform is currently in the camera's view frustum (i.e. is visible to the camera).
 	public static bool IsVisible(this Camera cam, Transform tf) {
 		var pt = cam.WorldToViewportPoint(tf.position);
-		return pt.x == Mathf.Clamp01(pt.x) && pt.y == Mathf.Clamp01(pt.y);
+		return pt.z > 0 && pt.x == Mathf.Clamp01(pt.x) && pt.y == Mathf.Clamp01(pt.y);
 	}
 
 	#endregion

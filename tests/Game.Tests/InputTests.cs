@@ -36,10 +36,11 @@ public class InputTests
         Host.Step();
         Host.Touch(4, new Vector2(450, 350), TouchPhase.Moved);
         Host.Step();
-        Assert.True(input.ContainsTouchUp(button));
+        Assert.False(input.ContainsTouchUp(button));
         Assert.False(input.ContainsClick(button));
         Host.Touch(4, new Vector2(450, 350), TouchPhase.Ended);
         TestGame.Steps(2);
+        Assert.True(input.ContainsTouchUp(button));
         Assert.False(input.ContainsClick(button));
         Assert.Null(input.GetTouchReference(4));
         Assert.Equal(new[] { "start -1", "update -1", "update -1", "end -1", "start 4", "update 4", "update 4", "end 4" }, log);

@@ -99,6 +99,18 @@ public class PlugTests
     }
 
     [Fact]
+    public void AGrabbedPlugTurnedMoreThanHalfATurnAlignsWithTheSocket()
+    {
+        Scene();
+        NewPlug("Socket", Vector2.zero, Plug.PlugType.Female);
+        var plug = NewPlug("Plug", Vector2.right, Plug.PlugType.Male);
+        plug.rigidbody2D.rotation = 370;
+        Grab(plug);
+        TestGame.Steps(60);
+        Assert.Equal(360f, plug.rigidbody2D.rotation, 1);
+    }
+
+    [Fact]
     public void AFreeBodyInsideAKinematicTriggerMadeBeforeItIsGrabbed()
     {
         Scene();

@@ -69,7 +69,7 @@ public class SoundTests
     }
 
     [Fact]
-    public void Rule_ASoundReturnedTwiceToThePoolIsHandedOutOnce()
+    public void Rule_ASourceSwitchedOffAfterItsSoundEndedStopsNoOtherAndThePoolHandsEachOutOnce()
     {
         StartWithSound();
         var definition = Definition(1, 0.5f);
@@ -78,7 +78,9 @@ public class SoundTests
         owner.AddComponent<SoundSource>().soundDefinition = definition;
         owner.SetActive(true);
         TestGame.Steps(40);
+        var other = definition.Play(new GameObject("Other"));
         owner.SetActive(false);
+        Assert.True(other.audioSource.isPlaying);
         Assert.NotSame(definition.Play(owner), definition.Play(owner));
     }
 

@@ -141,7 +141,7 @@ public class Cable : MonoBehaviour
 
         // Create joint between start item and first cable item
         startItemJoint.connectedBody = cableItems[0].rb2d;
-        startItemJoint.connectedAnchor = Vector3.left * itemLength;
+        startItemJoint.connectedAnchor = Vector3.left * cableItems[0].GetComponent<BoxCollider2D>().size.x;
 
         // Revert rotation to prevent weird effects.
         startItem.GetComponent<Rigidbody2D>().rotation = lastStartItemRotation;
@@ -234,7 +234,7 @@ public class Cable : MonoBehaviour
         }
 
         _avgMovement /= cableItems.Count;
-        _avgReactionForce /= cableItems.Count - 1;
+        _avgReactionForce /= Mathf.Max(1, cableItems.Count - 1);
 
         avgMovement = Mathf.Lerp(avgMovement, _avgMovement, Time.deltaTime * 5f);
         avgReactionForce = Mathf.Lerp(avgReactionForce, _avgReactionForce, Time.deltaTime * 5f);
@@ -369,7 +369,7 @@ public class Cable : MonoBehaviour
         CableItem prevCableItem = null;
         BezierSplineComponent line = GetComponent<BezierSplineComponent>();
         BaseSpline.SplineIterator iterator = line.Spline.GetIterator();
-        int itemCount = Mathf.FloorToInt(line.Spline.Length / itemLength);
+        int itemCount = Mathf.Max(1, Mathf.FloorToInt(line.Spline.Length / itemLength));
         float itemSpacing = line.Spline.Length / itemCount;
 
         for (int i = 0; i < itemCount; i++)

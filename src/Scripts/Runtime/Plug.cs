@@ -270,9 +270,9 @@ public class Plug : MonoBehaviour, IGrabHandler {
             lookAngle -= (socketTransform.rotation.eulerAngles.z - transform.rotation.eulerAngles.z);
             lookAngle += flip;
 
-            float startAngle = Mathf.Round(rigidbody2D.rotation / 360);
+            float startAngle = Mathf.Round(rigidbody2D.rotation / 360) * 360;
 
-            float angle = startAngle + Mathf.LerpAngle(rigidbody2D.rotation, lookAngle, influenceAlign);
+            float angle = startAngle + Mathf.LerpAngle(rigidbody2D.rotation - startAngle, lookAngle, influenceAlign);
 
             rigidbody2D.rotation = Mathf.Lerp(rigidbody2D.rotation, angle, 0.1f);
 

@@ -384,9 +384,9 @@ public class InputManager : MonoBehaviour
 
 		if (showFeedback)
 			ShowMouseOver(rect);
-		for (int i = 0; i < fingerIds.Count; i++)
+		for (int i = 0; i < removedTouches.Count; i++)
 		{
-			touchRef = touchRefs[fingerIds[i]];
+			touchRef = removedTouches[i];
 			if (touchRef.ignoreInput)
 				continue;
 

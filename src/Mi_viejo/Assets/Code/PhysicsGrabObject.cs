@@ -84,10 +84,10 @@ public class PhysicsGrabObject : MonoBehaviour
 
 	public void SendReleaseEvent()
 	{
-		if (!joint || !joint.connectedBody)
+		if (!joint)
 			return;
 
-		var components = joint.connectedBody.gameObject.GetComponentsImplementing<IGrabHandler>();
+		var components = joint.connectedBody ? joint.connectedBody.gameObject.GetComponentsImplementing<IGrabHandler>() : new IGrabHandler[0];
 		if (joint)
 		{
 			Destroy(joint);

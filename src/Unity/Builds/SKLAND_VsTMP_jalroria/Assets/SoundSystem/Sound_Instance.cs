@@ -168,6 +168,7 @@ public class SoundInstance : MonoBehaviour, IPoolReturnHandler
 		}
 		else
 		{
+			LeanTween.cancel(base.gameObject);
 			DestroyMe();
 		}
 	}
