@@ -36,7 +36,7 @@ public class CharacterManager : MonoBehaviour
 
     public Character Spawn(Vector3 pos, Transform parent)
     {
-        var obj = Instantiate(prefab, pos, Quaternion.identity) as GameObject;
+        var obj = Instantiate(prefab, pos, Quaternion.identity);
         var comp = obj.GetComponent<Character>();
         comp.transform.parent = parent;
 

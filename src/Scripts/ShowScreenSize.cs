@@ -17,7 +17,6 @@ public class ShowScreenSize : MonoBehaviour {
 		Gizmos.color = new Color(0.1f, 0.1f, 0.1f, 1f);
 
 		var size = (1f / deviceScale) * 4f / sceneScale;
-		var wToH = aspect;
-		Gizmos.DrawWireCube(transform.position, new Vector3(size * 2f * wToH, size * 2f, 0f));
+		Gizmos.DrawWireCube(transform.position, new Vector3(size * 2f * aspect, size * 2f, 0f));
 	}
 }

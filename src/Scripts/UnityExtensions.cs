@@ -133,11 +133,11 @@ public static class UnityExtensions {
 		foreach (Transform child in tf) {
 			if ((pattern is string && child.name == (string) pattern) || (pattern is Regex && (pattern as Regex).IsMatch(child.name))) {
 				if (result != null)
-					result.Add((Transform) child);
+					result.Add(child);
 				else
-					return (Transform) child;
+					return child;
 			}
-			var c = FindInChildren((Transform) child, pattern, result);
+			var c = FindInChildren(child, pattern, result);
 			if (c != null)
 				return c;
 		}

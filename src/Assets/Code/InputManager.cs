@@ -262,7 +262,7 @@ public class InputManager : MonoBehaviour
 			bool crossesOver = false;
 			if (mode == SwipeMode.OutOrOver)
 			{
-				crossesOver = GeometryUtils.LineCrossesRect((Vector2)touchRef.startPosition, (Vector2)touchRef.position, rect);
+				crossesOver = GeometryUtils.LineCrossesRect(touchRef.startPosition, touchRef.position, rect);
 			}
 
 			if ((mode == SwipeMode.Out && crossesOut) || (mode == SwipeMode.OutOrOver && (crossesOut || crossesOver)))
@@ -292,7 +292,7 @@ public class InputManager : MonoBehaviour
 		if (touchRef.swiped)
 			return false;
 
-		if (Vector3.Project((Vector2)touchRef.overallSpeed, swipeDir).magnitude > (float)Screen.height / Camera.main.orthographicSize * swipeThresholdNormalized)
+		if (Vector3.Project(touchRef.overallSpeed, swipeDir).magnitude > (float)Screen.height / Camera.main.orthographicSize * swipeThresholdNormalized)
 		{
 			if (Vector3.Dot(touchRef.overallDeltaPosition, swipeDir) > 0)
 			{

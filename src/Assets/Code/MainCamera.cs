@@ -239,7 +239,7 @@ public class MainCamera : MonoBehaviour
 		followTarget = target;
 		LeanTween.cancel(gameObject);
 		smoothTargetChangeLerp = 0;
-		LeanTween.value(gameObject, obj => { smoothTargetChangeLerp = obj; }, 0f, 1f, 1f).setEase(LeanTweenType.easeInOutCubic);
+		LeanTween.value(gameObject, value => { smoothTargetChangeLerp = value; }, 0f, 1f, 1f).setEase(LeanTweenType.easeInOutCubic);
 	}
 
 	public enum FollowUpdateMode

@@ -21,7 +21,7 @@ public class PinSpawner : MonoBehaviour
         {
             Vector3 randomOffsetFromMouse = Vector3.up * Random.Range(-0.6f, -0.8f);
             randomOffsetFromMouse.y = Mathf.Min(randomOffsetFromMouse.y, mousePos.y - 0.05f);
-            activePin = ((GameObject)Instantiate(pinPrefab, randomOffsetFromMouse, Quaternion.identity)).GetComponent<Pin>();
+            activePin = Instantiate(pinPrefab, randomOffsetFromMouse, Quaternion.identity).GetComponent<Pin>();
             activePin.OnDropped += OnDropped;
             activePin.BeforeDestroy += BeforeDestroy;
             activePin.physicObj.AddTorque(Random.Range(-1f, 1f));

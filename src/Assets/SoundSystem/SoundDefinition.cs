@@ -87,19 +87,16 @@ public class SoundDefinition : ScriptableObject
 
 	public SoundInstance PlayFollowing(GameObject owner, float volume = 1f, float pitch = 1f)
 	{
-		SoundInstance value = playerInstance.Play(owner, owner.transform.position, volume, pitch, true);
-		return value;
+		return playerInstance.Play(owner, owner.transform.position, volume, pitch, true);
 	}
 
 	public SoundInstance Play(GameObject owner, float volume = 1f, float pitch = 1f)
 	{
-		SoundInstance value = playerInstance.Play(owner, owner.transform.position, volume, pitch);
-		return value;
+		return playerInstance.Play(owner, owner.transform.position, volume, pitch);
 	}
 
 	public SoundInstance Play(GameObject owner, Vector3 position, float volume = 1f, float pitch = 1f)
 	{
-		SoundInstance value = playerInstance.Play(owner, position, volume, pitch);
-		return value;
+		return playerInstance.Play(owner, position, volume, pitch);
 	}
 }

@@ -21,8 +21,8 @@ public class SoundDefinitionPlayer : MonoBehaviour
 		{
 			return null;
 		}
-		bool flag = Time.realtimeSinceStartup - lastPlayTime < definition.minTimeDelay;
-		if (flag)
+		bool withinMinTimeDelay = Time.realtimeSinceStartup - lastPlayTime < definition.minTimeDelay;
+		if (withinMinTimeDelay)
 		{
 			if (playCountBetweenMinTimeDelaySteps >= definition.playCountBetweenMinTimeDelaySteps)
 			{
@@ -48,18 +48,18 @@ public class SoundDefinitionPlayer : MonoBehaviour
 		}
 		else if (definition.selectMode == SoundDefinition.SelectMode.InOrder)
 		{
-			int num = definition.clips.IndexOf(lastPlayedClip) + 1;
-			if (num >= definition.clips.Count)
+			int nextIndex = definition.clips.IndexOf(lastPlayedClip) + 1;
+			if (nextIndex >= definition.clips.Count)
 			{
-				num = 0;
+				nextIndex = 0;
 			}
-			audioClip = definition.clips[num];
+			audioClip = definition.clips[nextIndex];
 			lastPlayedClip = audioClip;
 		}
-		float delay = flag ? ((float)playCountBetweenMinTimeDelaySteps / (float)definition.playCountBetweenMinTimeDelaySteps * definition.minTimeDelay) : 0f;
+		float delay = withinMinTimeDelay ? ((float)playCountBetweenMinTimeDelaySteps / definition.playCountBetweenMinTimeDelaySteps * definition.minTimeDelay) : 0f;
 		SoundInstance soundInstance = SoundInstanceManager.instance.Create();
 		soundInstance.Init(definition, owner, audioClip, position, normalizedVolume, normalizedPitch, followOwner, delay);
-		if (!flag)
+		if (!withinMinTimeDelay)
 		{
 			lastPlayTime = Time.realtimeSinceStartup;
 		}

@@ -69,9 +69,9 @@ public class SoundInstance : MonoBehaviour, IPoolReturnHandler
 
 	private void LateUpdate()
 	{
-		bool flag = !audioSource.isPlaying && !keepAliveWhenPaused;
-		bool flag2 = destroyWhenOwnerInactiveOrDestroyed && (!owner || !owner.gameObject.activeInHierarchy);
-		if ((flag || flag2) && !isDestroying)
+		bool finishedPlaying = !audioSource.isPlaying && !keepAliveWhenPaused;
+		bool ownerGone = destroyWhenOwnerInactiveOrDestroyed && (!owner || !owner.gameObject.activeInHierarchy);
+		if ((finishedPlaying || ownerGone) && !isDestroying)
 		{
 			StopAndDestroy(-1f);
 			return;

@@ -30,8 +30,7 @@ public class SoundInstanceManager : MonoBehaviour
 
 	public SoundInstance Create()
 	{
-		GameObject gameObject = instantiator.Create(container.transform, Vector3.zero, Quaternion.identity);
-		return gameObject.GetComponent<SoundInstance>();
+		return instantiator.Create(container.transform, Vector3.zero, Quaternion.identity).GetComponent<SoundInstance>();
 	}
 
 	public void Destroy(SoundInstance soundInstance)

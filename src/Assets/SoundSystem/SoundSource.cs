@@ -19,7 +19,7 @@ public class SoundSource : MonoBehaviour
 
 	private void OnDisable()
 	{
-		if ((bool)instance && instance.gameObject.activeSelf && instance.owner == transform)
+		if (instance && instance.gameObject.activeSelf && instance.owner == transform)
 		{
 			instance.StopAndDestroy();
 		}

@@ -7,8 +7,7 @@ public static class ToneUtils
 
 	public static bool IsSameOrOctave(TonePitch pitch1, TonePitch pitch2)
 	{
-		int num = (int)pitch1 - (int)pitch2;
-		return Mathf.Abs(num) % 12 == 0;
+		return Mathf.Abs((int)pitch1 - (int)pitch2) % 12 == 0;
 	}
 
 	public static TonePitch GetRandomPitch()

@@ -13,7 +13,7 @@ public class VirtualAudioListener : MonoBehaviour
 
 	private void Awake()
 	{
-		if ((bool)instance)
+		if (instance)
 		{
 			Debug.LogError("Virtual Audio Listener already exists");
 			Object.Destroy(this);

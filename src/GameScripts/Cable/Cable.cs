@@ -383,7 +383,7 @@ public class Cable : MonoBehaviour
     // Creates an instance of the item that is inserted inbetween the two items defined by  startItem and endItem.
     CableItem CreateElement(string itemName, CableItem previousItem, Vector3 localPosition, float length)
     {
-        GameObject element = Instantiate(inbetweenItemPrefab) as GameObject;
+        GameObject element = Instantiate(inbetweenItemPrefab);
         element.name = itemName;
         element.transform.parent = generatedContainer;
 

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 [ExecuteInEditMode]
@@ -40,7 +39,7 @@ public class ConstrainAspect : MonoBehaviour
 	{
 		UpdateConstrained();
 
-		ScreenManager.OnResolutionChanged += new Action(ScreenManager_OnResolutionChanged);
+		ScreenManager.OnResolutionChanged += ScreenManager_OnResolutionChanged;
 	}
 
 	void OnDestroy()

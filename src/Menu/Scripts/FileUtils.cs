@@ -7,9 +7,9 @@ public static class FileUtils
 	{
 
 		//Must do the first forloop, as per original function doc (in case new invalid chars are added in the future)
-		foreach (char i in Path.GetInvalidFileNameChars())
+		foreach (char c in Path.GetInvalidFileNameChars())
 		{
-			fileName = fileName.Replace(i, '-');
+			fileName = fileName.Replace(c, '-');
 		}
 
 		//replace uncommon characters

@@ -47,7 +47,7 @@ public class Pin : MonoBehaviour {
     }
 
     void OnCollisionEnter2D(Collision2D c) {
-        int particleCount = Mathf.FloorToInt(c.relativeVelocity.magnitude * (1f * 1));
+        int particleCount = Mathf.FloorToInt(c.relativeVelocity.magnitude * 1f);
         Vector3 dir = Vector3.Cross(c.relativeVelocity.normalized, Vector3.forward);
 
 

@@ -278,8 +278,7 @@ public class Plug : MonoBehaviour, IGrabHandler {
 
             if (lockPlugged) {
                 if (isClose) {
-                    bool plugged = PlugIn(closestPluggable);
-                    if (plugged) {
+                    if (PlugIn(closestPluggable)) {
                         rigidbody2D.constraints = RigidbodyConstraints2D.None;
                     }
                 }

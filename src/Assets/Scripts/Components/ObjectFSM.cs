@@ -36,10 +36,10 @@ public class ObjectFSM : MonoBehaviour
             allStates.Add(state);
         }
 
-        foreach (var allState in allStates)
+        foreach (var state in allStates)
         {
-            allState.gameObject.SetActive(true);
-            allState.gameObject.SetActive(false);
+            state.gameObject.SetActive(true);
+            state.gameObject.SetActive(false);
         }
     }
 

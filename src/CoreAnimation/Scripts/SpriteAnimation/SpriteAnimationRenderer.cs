@@ -98,7 +98,7 @@ public class SpriteAnimationRenderer : MonoBehaviour {
 
         if(frame != null && frame.sound)
         {
-            frame.sound.Play(gameObject.gameObject, volume, 1);
+            frame.sound.Play(gameObject, volume, 1);
         }
     }
 
@@ -137,7 +137,7 @@ public class SpriteAnimationRenderer : MonoBehaviour {
         {
             Debug.LogError("puppet already exists...");
         }
-        var puppetObj = (GameObject)Instantiate(controller.currentAnim.prefab, transform.position, transform.rotation);
+        var puppetObj = Instantiate(controller.currentAnim.prefab, transform.position, transform.rotation);
         puppetObj.transform.parent = transform.parent;
         puppetObj.transform.localScale = new Vector3((isFlipped) ? -1 : 1, 1, 1);
         activePrefabInstance = puppetObj.GetComponent<AnimationPrefabInstance>();

@@ -77,8 +77,7 @@ public class SpriteAnimationControllerQueued : SpriteAnimationControllerBase
         {
             if (animQueue.Count > 0)
             {
-                var q = animQueue[0];
-                SetAnimation(q, animQueueActions[0]);
+                SetAnimation(animQueue[0], animQueueActions[0]);
                 animQueue.RemoveAt(0);
                 animQueueActions.RemoveAt(0);
             }

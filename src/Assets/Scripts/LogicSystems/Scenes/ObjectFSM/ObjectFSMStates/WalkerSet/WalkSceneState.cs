@@ -204,7 +204,7 @@ public class WalkSceneState : ObjectFSMState
 		if (waitForDelayedCut) {
 			pos = GameScene.mainCamera.transform.position + Vector3.right * (int)delayedCutDirection * 100;
 		}
-		float started = (pos.x - charpos.x) * (int)character.queueEndLookDir;
+		float distToTarget = (pos.x - charpos.x) * (int)character.queueEndLookDir;
 
 		float offsetDir = 0.4f;
 
@@ -226,7 +226,7 @@ public class WalkSceneState : ObjectFSMState
 				character.QueueAction ("anim-sexchange-idle-side");
 			}
 		} else if (anim.EndsWith ("-walk")) {
-			bool stop = started < stopDist + walkLoopDist;
+			bool stop = distToTarget < stopDist + walkLoopDist;
 			if (stop) {
 				character.QueueAction ("anim-walk-stop-side");
 			} else if (character.queueEndLookDir != dir && dir != Direction.None) {
@@ -235,7 +235,7 @@ public class WalkSceneState : ObjectFSMState
 				character.QueueAction ("anim-walk-loop-walk");
 			}
 		} else if (anim.EndsWith ("-side")) {
-			bool start = started > minWalkDist;
+			bool start = distToTarget > minWalkDist;
 			if (character.queueEndLookDir != dir && dir != Direction.None) {
 				character.QueueAction ("anim-side-turn-side");
 			} else if (start) {
