@@ -4,12 +4,12 @@ public class ShowScreenSize : MonoBehaviour {
 	public bool draw3pxScale;
 
 	void OnDrawGizmos() {
-		Draw(16f/9f, 1f, 1.66666666f);
-		Draw(16f/9f, 0.5555f, 1.66666666f);
-		Draw(4f/3f, 1f, 1.66666666f);
-		Draw(4f/3f, 0.5555f, 1.66666666f);
+		Draw(16f/9f, ScreenManager.bigScreenScale, 1.66666666f);
+		Draw(16f/9f, ScreenManager.smallScreenScale, 1.66666666f);
+		Draw(4f/3f, ScreenManager.bigScreenScale, 1.66666666f);
+		Draw(4f/3f, ScreenManager.smallScreenScale, 1.66666666f);
 		if (draw3pxScale) {
-			Draw(16f/9f, 0.5555f, 1f);
+			Draw(16f/9f, ScreenManager.smallScreenScale, 1f);
 		}
 	}
 
